@@ -34,11 +34,9 @@ namespace Welririx.Billing
             BillType = new BillType { BillTypeKey = Converter.CastToInt(objRow["BillType"]) };
             AddressLien = new Lien { LienKey = Converter.CastToInt(objRow["AddressLien"]) };
             ParcelLien = new Lien { LienKey = Converter.CastToInt(objRow["ParcelLien"]) };
-            m_objSetup = new DelinquencySetup
-            {
-                DelinquencySetupKey = Converter.CastToInt(objMilestone.GetParentRow("Scheme_Milestone").GetParentRow("Group_Scheme").GetParentRow("Setup_Group")["Key"])
-            };
-            Result ret = m_objSetup.LoadByKey();
+            DataRow objSetup = objMilestone.GetParentRow("Scheme_Milestone").GetParentRow("Group_Scheme").GetParentRow("Setup_Group");
+            m_objSetup = new DelinquencySetup { DelinquencySetupKey = Converter.CastToInt(objSetup["Key"]) };
+            Result ret = m_objSetup.Load(objSetup);
             Milestone = m_objSetup.DelinquencyGroups.SelectMany(g => g.DelinquencySchemes).SelectMany(s => s.DelinquencyMilestones)
                 .First(m => m.MilestoneKey == Converter.CastToInt(objMilestone["Key"]));
             return ret;

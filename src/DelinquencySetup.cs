@@ -18,10 +18,12 @@ namespace Welririx.Billing
         // DN: Builds The Groups, Schemes And Milestones Of The Setup.
         // RT: Result Object (Success / Fail)
         //
-        public Result LoadByKey()
+        public Result LoadByKey() => Load(BillingData.Find(BillingData.Load(), "Setup", DelinquencySetupKey));
+
+        // DN: Builds The Setup From Its Row Of An Already Read Data Set.
+        internal Result Load(DataRow objSetup)
         {
             DelinquencyGroups.Clear();
-            DataRow objSetup = BillingData.Find(BillingData.Load(), "Setup", DelinquencySetupKey);
             if (objSetup == null)
             {
                 return new Result(this, 1, ResultSeverity.Error, "Delinquency setup " + DelinquencySetupKey + " not found.");
