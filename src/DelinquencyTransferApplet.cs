@@ -189,27 +189,27 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            ret += new Result(this, (long)ResultCodesApplet.NULLComponentInCompList, ResultSeverity.Error,
+                            ret += new Result(this, ResultCodesApplet.NULLComponentInCompList, ResultSeverity.Error,
                                 "DelinquencySetup Object failed to load from Complist in InitialLoad.");
                         }
                     }
                     else
                     {
                         // Warn and exit.
-                        ret += new Result(this, (long)ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
+                        ret += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                             "Object failed to load in InitialLoad.");
                     }
                 }
                 else
                 {
-                    ret += new Result(this, (long)ResultCodesApplet.NULLComponentInCompList, ResultSeverity.Error,
+                    ret += new Result(this, ResultCodesApplet.NULLComponentInCompList, ResultSeverity.Error,
                                         "AccountDelinquency Object failed to load from Complist in InitialLoad.");
                 }
             }
             else
             {
                 // Warn and exit.
-                ret += new Result(this, (long)ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
+                ret += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                     "Initial Load failed.");
             }
 
@@ -274,7 +274,7 @@ namespace Welririx.Billing
             }
             catch (Exception ex)
             {
-                ret += new Result(this, (long)ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
+                ret += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                     "Failed to create datatable in SetDelinquencyGrid().", ex);
             }
 
@@ -317,7 +317,7 @@ namespace Welririx.Billing
                         else
                         {
                             // Warn and exit.
-                            ret += new Result(this, (long)ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
+                            ret += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                                 "Failed to perform delinquency transfer in OnClickTransfer. " + ret.Description);
                         }
                     }
@@ -362,13 +362,13 @@ namespace Welririx.Billing
                 // Checkpoint.
                 if (!ret.IsSuccess)
                 {
-                    ret += new Result(this, (long)ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
+                    ret += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                     "Display Message failed in DisplayMessage().");
                 }
             }
             else
             {
-                ret += new Result(this, (long)ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
+                ret += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                 "Unable to read resource file in DisplayMessage().");
             }
 
