@@ -167,7 +167,7 @@ namespace Welririx.Billing
                         }
 
                         // Setup the current scheme key to be used by the PopulateDelinquencyTransferGrid method.
-                        SaveStateValue("CurrentSchemeKey", objAccountDelinquency.Milestone.Scheme.SchemeKey);
+                        SaveStateValue(m_SVCurrentSchemeKey, objAccountDelinquency.Milestone.Scheme.SchemeKey);
                         
                         // Get DelinquencySetup object from CompList.
                         IDelinquencySetup objDelinquencySetup = CompList.GetByID(m_DelinquencySetup) as IDelinquencySetup;
@@ -243,7 +243,7 @@ namespace Welririx.Billing
                 // listing every scheme.
                 if (objDelinquencySetup != null && GetStateValue(m_SVCurrentSchemeKey) != null)
                 {
-                    int nCurrentSchemeKey = Converter.CastToInt(GetStateValue("CurrentSchemeKey"));
+                    int nCurrentSchemeKey = Converter.CastToInt(GetStateValue(m_SVCurrentSchemeKey));
 
                     // Loop through all delinquency schemes while comparing to the current scheme.  Fill datatable as needed.
                     foreach (IDelinquencyGroup objDelinquencyGroup in objDelinquencySetup.DelinquencyGroups)
